@@ -45,7 +45,8 @@ namespace WpfGadget
         public bool Execute(Settings settings)
         {
             var cultures = LanguageComboBox.Items.Cast<CultureInfo>();
-            LanguageComboBox.SelectedItem = cultures.FirstOrDefault(c => c.Name == settings.Culture.Name) ?? cultures.First();
+            var shown = cultures.FirstOrDefault(c => c.Name == settings.Culture.Name) ?? cultures.First();
+            LanguageComboBox.SelectedItem = shown;
             AlwaysOnTopCheckBox.IsChecked = settings.AlwaysOnTop;
             NoSoundCheckBox.IsChecked = settings.NoSound;
 
@@ -53,7 +54,9 @@ namespace WpfGadget
             if (ShowDialog() != true)
                 return false;
 
-            settings.Culture = (CultureInfo)LanguageComboBox.SelectedItem;
+            // A culture without a language file is shown as English; it is kept unless the user picks another language.
+            if (LanguageComboBox.SelectedItem != shown)
+                settings.Culture = (CultureInfo)LanguageComboBox.SelectedItem;
             settings.AlwaysOnTop = AlwaysOnTopCheckBox.IsChecked == true;
             settings.NoSound = NoSoundCheckBox.IsChecked == true;
             settings.Save();
