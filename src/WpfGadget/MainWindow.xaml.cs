@@ -168,13 +168,13 @@ namespace WpfGadget
             }
         }
 
-        private void Button_Click(object sender, RoutedEventArgs e)
+        private void CloseButton_Click(object sender, RoutedEventArgs e)
         {
             var tmp = Application.Current;
             tmp.Shutdown();
         }
 
-        private void Button_Click_1(object sender, RoutedEventArgs e)
+        private void SettingsButton_Click(object sender, RoutedEventArgs e)
         {
             var window = new SettingsWindow(Localizer, Product);
             var oldEffect = this.Effect;
@@ -294,7 +294,7 @@ namespace WpfGadget
             CheckTrayIcon();
         }
 
-        private void Button_Click_2(object sender, RoutedEventArgs e)
+        private void MinimizeButton_Click(object sender, RoutedEventArgs e)
         {
             WindowState = System.Windows.WindowState.Minimized;
         }
