@@ -170,8 +170,7 @@ namespace WpfGadget
 
         private void CloseButton_Click(object sender, RoutedEventArgs e)
         {
-            var tmp = Application.Current;
-            tmp.Shutdown();
+            Application.Current.Shutdown();
         }
 
         private void SettingsButton_Click(object sender, RoutedEventArgs e)
@@ -311,7 +310,7 @@ namespace WpfGadget
         {
             // Hide the window icon at the system taskbar
             var wndHelper = new System.Windows.Interop.WindowInteropHelper(this);
-            int exStyle = (int)GetWindowLong(wndHelper.Handle, GWL_EXSTYLE);
+            int exStyle = GetWindowLong(wndHelper.Handle, GWL_EXSTYLE);
             SetWindowLong(wndHelper.Handle, GWL_EXSTYLE, exStyle | WS_EX_TOOLWINDOW);
         }
 

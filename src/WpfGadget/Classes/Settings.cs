@@ -47,9 +47,9 @@ namespace WpfGadget.Classes
                 Culture = CultureInfo.GetCultureInfo(element.Attribute("culture").Value);
                 Left = Convert.ToInt32(element.Attribute("left").Value);
                 Top = Convert.ToInt32(element.Attribute("top").Value);
-                AlwaysOnTop = Convert.ToBoolean(element.Attribute("alwaysontop").Value == "true");
-                NoSound = Convert.ToBoolean(element.Attribute("nosound").Value == "true");
-                FirstStart = Convert.ToBoolean(element.Attribute("firststart").Value == "true");
+                AlwaysOnTop = element.Attribute("alwaysontop").Value == "true";
+                NoSound = element.Attribute("nosound").Value == "true";
+                FirstStart = element.Attribute("firststart").Value == "true";
             }
             catch
             {

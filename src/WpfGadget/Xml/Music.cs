@@ -14,7 +14,7 @@ namespace WpfGadget.Xml
         public void LoadFromXml(XElement element)
         {
             Source = element.Attribute("source").Value;
-            Loop = Convert.ToBoolean(element.Attribute("loop").Value == "true");
+            Loop = element.Attribute("loop").Value == "true";
         }
     }
 } // WpfGadget.Xml

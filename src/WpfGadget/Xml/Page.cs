@@ -31,7 +31,7 @@ namespace WpfGadget.Xml
 
         public void LoadFromXml(XElement element)
         {
-            MainPage = Convert.ToBoolean(element.Attribute("mainpage").Value == "true");
+            MainPage = element.Attribute("mainpage").Value == "true";
             Width = Convert.ToInt16(element.Attribute("width").Value);
             Height = Convert.ToInt16(element.Attribute("height").Value);
             Name = element.Attribute("name").Value;
@@ -41,9 +41,9 @@ namespace WpfGadget.Xml
             var subelements = from c in element.Elements("buttons") select c;
             foreach (var subelement in subelements.Elements("button"))
             {
-                var tmp = new Button(this);
-                tmp.LoadFromXml(subelement);
-                Buttons.Add(tmp);
+                var button = new Button(this);
+                button.LoadFromXml(subelement);
+                Buttons.Add(button);
             }
         }
     }

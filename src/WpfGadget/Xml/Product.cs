@@ -41,9 +41,9 @@ namespace WpfGadget.Xml
             var subelements = from c in element.Elements("pages") select c;
             foreach (var subelement in subelements.Elements("page"))
             {
-                var tmp = new Page(this);
-                tmp.LoadFromXml(subelement);
-                Pages.Add(tmp);
+                var page = new Page(this);
+                page.LoadFromXml(subelement);
+                Pages.Add(page);
             }
         }
 
